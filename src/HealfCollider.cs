@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Hit zone on a monster's body part; damage goes to the MobBehaviour on the root object.
+/// </summary>
+public class HealfCollider : MonoBehaviour
+{
+    /// <summary>
+    /// OnTriggerStay fires every physics step, so one shot can deal damage more than once while
+    /// shoting.shoot stays true.
+    /// </summary>
+    void OnTriggerStay(Collider collision)
+    {
+        if (collision.CompareTag("gun"))
+        {
+            if (shoting.shoot)
+            {
+                transform.root.GetComponent<MobBehaviour>().wound(MyPlayerSettings.instance.currentGunDamage, false, bullet.PartileType);
+                print("gun collision!!!!!!");
+            }
+        }
+    }
+}

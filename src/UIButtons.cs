@@ -1,0 +1,295 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using TMPro;
+using UnityEngine.U2D;
+
+
+public class UIButtons : MonoBehaviour
+{
+    public GameObject pausePanel;
+    private GameObject thisShopPanel;
+  
+    public GameObject levelPanel;
+    //shop
+    public GameObject shopPanel;
+    public GameObject settingsPanel;
+
+    public void openShopPanel()
+    {
+        GameObject shop = Instantiate(shopPanel);
+    }
+
+    public GameObject levelCompletedPanel;
+    public GameObject DeadPanelCanvas;
+    public GameObject aboutPanel;
+
+    string sceneName;
+
+    // Use this for initialization
+    void Start()
+    {
+        // Gameplay may have been left frozen by a pause or by the death panel, so every load of a
+        // scene with this script starts the clock running again.
+        Time.timeScale = 1;
+        sceneName = SceneManager.GetActiveScene().name;
+
+        // Both panels are cloned from their prefab fields, and those fields are then pointed at
+        // the scene copies, so later SetActive calls act on the clones and not on the assets.
+        getPausePanel();
+        getDeathpanel();
+    }
+
+    //sttings
+
+ public void  rateGame()
+    {
+        MyPlayerSettings.instance.RateUrl();
+        }
+
+    
+    public void getFreeCoinsButton()
+    {   
+        ShopManager.defaultItem = 21;
+        GameObject shop = Instantiate(shopPanel);
+        
+    }
+
+    public void openAboutPanel()
+    {
+        GameObject aboutP = Instantiate(aboutPanel);
+        
+
+    }
+
+    public void closeSettingsPanel()
+    {
+        settingsPanel.SetActive(false);
+       
+    }
+
+    public void openSettingsPanel()
+    {
+        GameObject shop = Instantiate(settingsPanel);
+      
+    }
+
+    public void LoadLevelScene()
+    {
+        SceneManager.LoadScene("LoadLevelScreen");
+    }
+
+
+    //death
+
+    void getDeathpanel()
+    {
+        if (DeadPanelCanvas != null)
+        {
+            // The clone must be active while its buttons are wired, because GameObject.Find only
+            // returns active objects; it is hidden once wiring is done.
+            DeadPanelCanvas = Instantiate(DeadPanelCanvas);
+
+            //FIND BUTTON 
+            GameObject button=GameObject.Find("RestartLevelDeathPanelButton");
+            Button icub = button.GetComponent<Button>();
+            icub.onClick.AddListener(() =>
+            {
+                this.Restart();
+            });
+
+            GameObject exit = GameObject.Find("ExitLevelDeathPanelButton");
+            Button iex= exit.GetComponent<Button>();
+            iex.onClick.AddListener(() =>
+            {
+                this.Exit();
+            });
+
+            GameObject closePanelButton = GameObject.Find("closeDeathPanelButton");
+            Button icload = closePanelButton.GetComponent<Button>();
+            icload.onClick.AddListener(() =>
+            {
+                // Closing the death panel leaves the level the same way the exit button does.
+                this.Exit();
+            });
+
+            DeadPanelCanvas.SetActive(false);
+        }
+    }
+
+    void getPausePanel()
+    {
+        if (pausePanel != null)
+        {
+            // The clone replaces the prefab reference, so calling getPausePanel a second time
+            // would clone the live panel instead of the asset.
+            pausePanel = Instantiate(pausePanel);
+            //FIND BUTTON 
+
+            GameObject closePausePanelButtonN = GameObject.Find("closePausePanelButton");
+            Button ic = closePausePanelButtonN.GetComponent<Button>();
+            ic.onClick.AddListener(() =>
+            {
+                this.Resume();
+            });
+
+
+            GameObject resumeButton = GameObject.Find("resumePausePanelButton");
+
+            Button ir = resumeButton.GetComponent<Button>();
+            ir.onClick.AddListener(() =>
+            {
+                this.Resume();
+            });
+
+            GameObject restart = GameObject.Find("restartPausePanelButton");
+
+            Button iri = restart.GetComponent<Button>();
+            iri.onClick.AddListener(() =>
+            {
+                this.Restart();
+            });
+
+            GameObject exit = GameObject.Find("ExitPausePanelButton");
+            Button iex = exit.GetComponent<Button>();
+            iex.onClick.AddListener(() =>
+            {
+                this.Exit();
+            });
+
+            pausePanel.SetActive(false);
+        }
+
+       
+
+    }
+
+
+
+    public void deathPanel()
+    {
+               // The clone is shown at once; the interstitial waits 1.5 seconds, which stays
+               // within the 2.5 second delay deadPanel uses before freezing time.
+               DeadPanelCanvas.SetActive(true);
+
+        //show intetitial
+        if (!MyPlayerSettings.instance.AdsDisabled)
+        {
+            StartCoroutine(showAfterDeathIntetitial());
+        }
+
+    }
+
+    IEnumerator showAfterDeathIntetitial()
+    {
+        // WaitForSeconds uses scaled time, so this wait stalls if timeScale is already 0.
+        yield return new WaitForSeconds(1.5f);
+
+        if (AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL))
+        {
+            AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL);
+        }
+    }
+
+    //pause
+    public void Pause()
+    {
+
+            Time.timeScale = 0;
+        pausePanel.SetActive(true);
+
+        // An open weapons scroll panel is flagged to close so that it does not sit over the pause
+        // menu.
+        if (upPanel.isWeaponsScrollPanelActive)
+        {
+            upPanel.hideWeaponsScrollPanel = true;
+        }
+
+    }
+
+    public void Resume()
+    {
+        Time.timeScale = 1;
+            
+            pausePanel.SetActive(false);
+
+    }
+
+    public void Restart()
+    {
+        pausePanel.SetActive(false);
+        // Clearing the revive flag makes the reload a fresh start rather than a revive.
+        MyPlayerSettings.instance.SetRivive = false;
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
+    }
+
+
+    public void Quit()
+    {
+        Application.Quit();
+    }
+
+    public void Exit()
+    {
+        // Exit clears the saved player settings, while Restart only clears the revive flag.
+        MyPlayerSettings.instance.deletePlayerSettingsPrefab();
+        SceneManager.LoadScene("startScene");
+    }
+
+    //selectlevel
+
+    public void closeSelectLevelPanel()
+    {   
+        levelPanel.SetActive(false);
+    }
+
+    public void openSelectLevelPanel()
+    {
+        GameObject selectlevelP = Instantiate(levelPanel);
+    }
+
+
+    //LavelCompleated
+
+    public void closeLevelCompletedPanel()
+    {   PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + MyPlayerSettings.instance.monstersKillsCoins);
+
+        PlayerPrefs.Save();
+        levelCompletedPanel.SetActive(false);
+       
+        if (!MyPlayerSettings.instance.AdsDisabled)
+        {
+            // The rewarded video's load state decides whether an interstitial is shown, so an
+            // interstitial can be shown while not loaded, or skipped while loaded.
+            if ((ads.nextAdsshowingTime <= Time.time) && AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO))
+            {
+                AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL);
+               // The shop opens after a one second delay so it appears once the ad has started.
+               StartCoroutine("showShop");
+            }
+            else
+            {
+                GameObject shop = Instantiate(shopPanel);
+                
+            }
+        }
+
+        else
+        {
+            GameObject shop = Instantiate(shopPanel);
+            
+        }
+    }
+
+    IEnumerator showShop()
+    {
+        yield return new WaitForSeconds(1);
+        // The next ad window is counted from when the shop opens, for example time 100 plus an
+        // interval of 60 gives 160.
+        ads.nextAdsshowingTime = Time.time + ads.adsInterval;
+       GameObject shop = Instantiate(shopPanel);
+       
+    }
+}
