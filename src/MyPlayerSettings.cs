@@ -174,9 +174,7 @@ public class MyPlayerSettings : MonoBehaviour
         print("setSoundVolume()");
         if (PlayerPrefs.HasKey("sfxVolume"))
         {
-            // The saved sfx value is passed through unconverted, while music is converted from
-            // linear with log10 below.
-            audioMixer.SetFloat("sfxVolume", PlayerPrefs.GetFloat("sfxVolume"));
+            audioMixer.SetFloat("sfxVolume", Mathf.Log10(PlayerPrefs.GetFloat("sfxVolume")) * 20);
         }
         else
         {

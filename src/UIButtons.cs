@@ -261,9 +261,7 @@ public class UIButtons : MonoBehaviour
        
         if (!MyPlayerSettings.instance.AdsDisabled)
         {
-            // The rewarded video's load state decides whether an interstitial is shown, so an
-            // interstitial can be shown while not loaded, or skipped while loaded.
-            if ((ads.nextAdsshowingTime <= Time.time) && AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO))
+            if ((ads.nextAdsshowingTime <= Time.time) && AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL))
             {
                 AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL);
                // The shop opens after a one second delay so it appears once the ad has started.
