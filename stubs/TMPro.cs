@@ -66,15 +66,6 @@ namespace TMPro
         {
             foreach (var option in optionList) options.Add(new OptionData { text = option });
         }
-        public int value
-        {
-            get { return m_Value; }
-            set
-            {
-                if (m_Value == value) return;
-                m_Value = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public int value { get { return m_Value; } set { onValueChanged.Change(ref m_Value, value); } }
     }
 }

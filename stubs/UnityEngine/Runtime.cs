@@ -26,8 +26,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
         public static void SetFloat(string key, float value) { values[key] = value; }
         public static float GetFloat(string key) { return values.TryGetValue(key, out var v) && v is float f ? f : 0; }
-        public static void SetString(string key, string value) { values[key] = value; }
-        public static string GetString(string key) { return values.TryGetValue(key, out var v) && v is string s ? s : ""; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteAll() { values.Clear(); }
         public static void Save() { }

@@ -27,6 +27,14 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (var call in listeners.ToArray()) call(arg0); }
+
+        /// <summary>A control's value setter: a new value is stored and raises the event.</summary>
+        internal void Change(ref T0 field, T0 value)
+        {
+            if (EqualityComparer<T0>.Default.Equals(field, value)) return;
+            field = value;
+            Invoke(value);
+        }
     }
 }
 
@@ -74,16 +82,7 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged = new SliderEvent();
         float m_Value;
 
-        public float value
-        {
-            get { return m_Value; }
-            set
-            {
-                if (m_Value == value) return;
-                m_Value = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public float value { get { return m_Value; } set { onValueChanged.Change(ref m_Value, value); } }
     }
 
     public class HorizontalLayoutGroup : Behaviour
