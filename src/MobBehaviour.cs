@@ -1161,7 +1161,8 @@ public class MobBehaviour : MonoBehaviour
         {
 
 
-            // A dead mob resting on floor or stairs freezes in place and despawns after 1.5 s.
+            // A dead mob resting on floor or stairs freezes in place and, unless it never
+            // disappears (the boss, whose endLevel coroutine must run on), despawns after 1.5 s.
             if ((isDead && collision.collider.tag.Equals("flur")) || (isDead && collision.collider.tag.Equals("stairs")))
             {
                 setFire = false;
@@ -1171,7 +1172,8 @@ public class MobBehaviour : MonoBehaviour
                 {
                     MoveCollider.enabled = false;
                 }
-                StartCoroutine("Despawn");
+                if (!NotDisappears)
+                    StartCoroutine("Despawn");
                 despawnCoroutineStarted = true;
             }
             else if (isDead && collision.collider.CompareTag("liftFlur") && !NotDisappears)

@@ -92,6 +92,7 @@ public class lift : MonoBehaviour {
         yield return new WaitForSeconds(1);
              // Movement begins only after about 1.1 s of warning.
              isMovie = true;
+        LiftCollider();
         monitor.material.SetTextureOffset("_MainTex", new Vector2(0f, 0f));
     }
 	// Update is called once per frame

@@ -114,6 +114,7 @@ namespace UnityEngine
     public class AnimationCurve
     {
         public Keyframe[] keys;
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         /// <summary>Linear between keys, held flat before the first and after the last.</summary>

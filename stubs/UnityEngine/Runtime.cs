@@ -71,11 +71,13 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1;
+        float m_Volume = 1;
         public bool loop;
         public bool playOnAwake = true;
         [NonSerialized] bool playing;
 
+        /// <summary>Kept between 0 and 1, as in Unity.</summary>
+        public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool isPlaying { get { return playing; } }
         public void Play() { playing = clip != null; }
         public void Stop() { playing = false; }
