@@ -11,7 +11,6 @@ using Kind = MobBehaviour.MobName;
 public class CombatTests : GameTest
 {
     static MyPlayerSettings S => MyPlayerSettings.instance;
-    static Transform P => GameObject.Find("player").transform;
     static Transform Hand => GameObject.Find("RightHandGunTransform").transform;
     static Vector3 V(MobBehaviour m) => m.GetComponent<Rigidbody>().velocity;
     static bool Is(MobBehaviour m, string flag) => m.GetComponent<Animator>().GetBool(flag);
@@ -32,14 +31,8 @@ public class CombatTests : GameTest
     // As the spawners do: from the pool, at the scene root, facing the player (or away).
     static MobBehaviour Mob(GameObject prefab, float x, float y = 0, bool away = false)
     {
-        var facing = Quaternion.Euler(0, (x > P.position.x) != away ? -90 : 90, 0);
+        var facing = Quaternion.Euler(0, (x > Player.position.x) != away ? -90 : 90, 0);
         return SimplePool.instance.Spawn(prefab, new Vector3(x, y, 0), facing, null).GetComponent<MobBehaviour>();
-    }
-
-    static void Until(System.Func<bool> done)
-    {
-        for (int i = 0; i < 250 && !done(); i++) Frame();
-        True(done());
     }
 
     // A gun put on the list before the level loads, unlocked and in hand.
@@ -60,31 +53,31 @@ public class CombatTests : GameTest
     {
         Play();
         var fps = Make<Text>("fps", t => Add<fps>(t.gameObject));
-        var animator = P.GetComponent<Animator>();
+        var animator = Player.GetComponent<Animator>();
         var camera = GameObject.Find("SceneCamera").transform;
         Stick(1);
         Frame();
-        Equal(2.21f * 0.02f, P.position.x, 4);
+        Equal(2.21f * 0.02f, Player.position.x, 4);
         Run(1);
-        float x = P.position.x;
+        float x = Player.position.x;
         Frame();
-        Equal(5.31f * 0.02f, P.position.x - x, 3);
+        Equal(5.31f * 0.02f, Player.position.x - x, 3);
         Equal(0, animator.GetFloat("inertion"));
 
         Stick(0);
         Run(3);
         Equal(10, animator.GetFloat("inertion"));
-        Equal(P.position.x + 3.5f, camera.position.x, 1);
+        Equal(Player.position.x + 3.5f, camera.position.x, 1);
         Equal(1.6f, camera.position.y, 2);
 
         Stick(-1);
         SimpleJoystick.hipDirection = -1; // the joystick's facing, as its turn reports it
         Run(1);
         Equal(-1, animator.GetFloat("moveDirection"));
-        True(P.position.x < x - 3);
+        True(Player.position.x < x - 3);
         Stick(0);
         Run(3);
-        Equal(P.position.x - 3.5f, camera.position.x, 1);
+        Equal(Player.position.x - 3.5f, camera.position.x, 1);
         Equal("FPS: 50", fps.text);
     }
 
@@ -92,13 +85,13 @@ public class CombatTests : GameTest
     public void aiming_turn_states_enemy_contact_and_stairs_set_the_players_pace()
     {
         Play();
-        var animator = P.GetComponent<Animator>();
+        var animator = Player.GetComponent<Animator>();
         float Step(float rise = 0)
         {
-            float x = P.position.x;
-            P.position += new Vector3(0, rise, 0);
+            float x = Player.position.x;
+            Player.position += new Vector3(0, rise, 0);
             Frame();
-            return (P.position.x - x) / 0.02f;
+            return (Player.position.x - x) / 0.02f;
         }
         Stick(1);
         SimpleJoystick.TargetAim = true;
@@ -115,7 +108,7 @@ public class CombatTests : GameTest
         animator.Play("run");
 
         // A monster in the way halts the player for 0.25 s, then lets it push on for 0.1 s or more.
-        var mob = Mob(monsterPrefab, P.position.x + 1.1f);
+        var mob = Mob(monsterPrefab, Player.position.x + 1.1f);
         var steps = Enumerable.Range(0, 30).Select(i => Step()).SkipWhile(v => v > 0).ToArray();
         Equal(12, steps.TakeWhile(v => v == 0).Count());
         True(steps.SkipWhile(v => v == 0).TakeWhile(v => v > 2).Count() >= 5);
@@ -123,11 +116,11 @@ public class CombatTests : GameTest
         Run(0.3f);
 
         // On stairs a body that does not rise goes down the slope; one the steps push up climbs.
-        Make<BoxCollider>("stairs", c => { c.tag = "stairs"; c.size = new Vector3(4, 1, 2); c.transform.position = P.position; });
+        Make<BoxCollider>("stairs", c => { c.tag = "stairs"; c.size = new Vector3(4, 1, 2); c.transform.position = Player.position; });
         Step();
-        float y = P.position.y;
+        float y = Player.position.y;
         Equal(2.7f, Step(), 3);
-        Equal(y - 2.7f * 0.02f, P.position.y, 3);
+        Equal(y - 2.7f * 0.02f, Player.position.y, 3);
         Equal(3f, Step(0.1f), 3);
     }
 
@@ -148,10 +141,10 @@ public class CombatTests : GameTest
             t.Locker = locker;
         });
         Stick(1);
-        Until(() => P.position.x > 12);
+        Until(() => Player.position.x > 12);
         float held = camera.position.x;
         InRange(held, 11, 11.5f);
-        Until(() => P.position.x > 24);
+        Until(() => Player.position.x > 24);
         Equal(held, camera.position.x, 2);
         Equal(3, camera.position.y, 1);
         False(locker.activeSelf);
@@ -371,7 +364,7 @@ public class CombatTests : GameTest
     {
         Play();
         foreach (var x in new[] { 3f, 20f })
-            Make<monsterSpawner>("spawner", s => { s.player = P.gameObject; s.monster = monsterPrefab; s.transform.position = new Vector3(x, 0, 0); });
+            Make<monsterSpawner>("spawner", s => { s.player = Player.gameObject; s.monster = monsterPrefab; s.transform.position = new Vector3(x, 0, 0); });
         Make<spawner>("trap", s =>
         {
             s.monster = Monster(Kind.monster7);
@@ -383,9 +376,9 @@ public class CombatTests : GameTest
         Run(0.5f);
         Equal("", Spawned());
         Stick(1);
-        Until(() => P.position.x > 5.01f);
+        Until(() => Player.position.x > 5.01f);
         Equal("20@270", Spawned());
-        Until(() => P.position.x > 9.1f);
+        Until(() => Player.position.x > 9.1f);
         Matches(@"^\d+@270 \d@90 10@270$", Spawned());
     }
 

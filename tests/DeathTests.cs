@@ -6,27 +6,19 @@ using CnControls;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>What the death tests share: the stick, hits, the level bound and the panels' buttons.</summary>
 public abstract class DeathTest : GameTest
 {
-    protected static Transform Player => GameObject.Find("player").transform;
     protected static deadPanel Dead => Find<deadPanel>("deadPanel(Clone)");
-    protected static string Scene => SceneManager.GetActiveScene().name;
     protected static void Walk(float x) { CnInputManager.SetAxis("Horizontal", x); }
     protected static void Pause() { Find<UIButtons>("UIButtons").Pause(); }
     protected static void UntilButtons() { Until(() => Time.timeScale == 0); }
     protected static string Caption(string name) => Find<TextMeshProUGUI>(name).text;
     protected static Sprite[] Pips(string panel) => GameObject.Find(panel).GetComponentsInChildren<Image>().Select(i => i.sprite).ToArray();
     protected static string Extra(string panel) => GameObject.Find(panel).GetComponentInChildren<Text>().text;
-
-    protected static void Until(Func<bool> done)
-    {
-        for (int i = 0; !done(); i++, UnityHost.Frame()) Assert.True(i < 1000, "timed out");
-    }
 
     /// <summary>A trigger at x, one unit up, where the player's capsule reaches it.</summary>
     protected static T Trigger<T>(string name, float x, Action<T> setup = null) where T : Component

@@ -151,6 +151,14 @@ public abstract class GameTest
     }
 
     protected static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
+    protected static Transform Player { get { return GameObject.Find("player").transform; } }
+    protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+    /// <summary>Runs frames until done, failing after a thousand.</summary>
+    protected static void Until(Func<bool> done)
+    {
+        for (int i = 0; !done(); i++, UnityHost.Frame()) Assert.True(i < 1000, "timed out");
+    }
 
     protected static MyPlayerSettings.Guns Gun(int id, string name, bool unlocked)
     {

@@ -4,7 +4,6 @@ using AppodealAds.Unity.Api;
 using CnControls;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -18,8 +17,6 @@ public class LevelPartsTests : GameTest
         base.Build(scene);
         parts?.Invoke();
     }
-
-    internal static Transform Player { get { return GameObject.Find("player").transform; } }
 
     internal static void Walk(float x, float y = 0)
     {
@@ -232,8 +229,6 @@ public class LevelCompleteTests : GameTest
         mob.transform.position = new Vector3(x, 0, 0);
         return mob.GetComponent<MobBehaviour>();
     }
-
-    static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
     static void Begin(int level)
     {

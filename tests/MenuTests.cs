@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -138,7 +137,7 @@ public class MenuTests : GameTest
 
         Click("startGameButton");
         UnityHost.Frame();
-        Assert.Equal("LoadLevelScreen", SceneManager.GetActiveScene().name);
+        Assert.Equal("LoadLevelScreen", Scene);
     }
 
     [Fact]
@@ -292,7 +291,7 @@ public class MenuTests : GameTest
         Click("level2");
         UnityHost.Frame();
         Assert.Equal(2, MyPlayerSettings.instance.CurrentLevel);
-        Assert.Equal("Level_2", SceneManager.GetActiveScene().name);
+        Assert.Equal("Level_2", Scene);
         Assert.True(GameObject.Find("player"));
     }
 
