@@ -29,11 +29,8 @@ namespace CompleteProject
         /// </summary>
         public string getPrice(string productId)
         {
-            if (storeController == null || storeController.products.WithID(productId) == null)
-            {
-                return null;
-            }
-            return storeController.products.WithID(productId).metadata.localizedPriceString;
+            Product product = storeController == null ? null : storeController.products.WithID(productId);
+            return product == null ? null : product.metadata.localizedPriceString;
         }
 
         public void BuyProductID(string productId)

@@ -16,6 +16,15 @@ namespace UnityEngine
 
         /// <summary>The Rigidbody on this object or the nearest parent that has one.</summary>
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+        /// <summary>What a hit or a collision names as its transform: the Rigidbody's object, else the collider's.</summary>
+        internal Transform BodyTransform
+        {
+            get
+            {
+                Rigidbody body = attachedRigidbody;
+                return body != null ? body.transform : transform;
+            }
+        }
         public Bounds bounds { get { return Bounds.FromPoints(Corners()); } }
         protected abstract Vector3 HalfSize { get; }
 
@@ -87,29 +96,14 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        /// <summary>The Rigidbody's object where the collider has one, else the collider's own.</summary>
-        public Transform transform
-        {
-            get
-            {
-                Rigidbody body = collider.attachedRigidbody;
-                return body != null ? body.transform : collider.transform;
-            }
-        }
+        public Transform transform { get { return collider.BodyTransform; } }
     }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform
-        {
-            get
-            {
-                Rigidbody body = collider.attachedRigidbody;
-                return body != null ? body.transform : collider.transform;
-            }
-        }
+        public Transform transform { get { return collider.BodyTransform; } }
     }
 
     public static class Physics
