@@ -29,7 +29,7 @@ public class CombineMesh : MonoBehaviour {
          transform.GetComponent<MeshFilter>().mesh = new Mesh();
         // Submeshes are merged and transforms are applied from each child's world matrix; the
         // fourth argument asks for lightmap data to be kept.
-        transform.GetComponent<MeshFilter>().mesh.CombineMeshes(combine, true, false,true);
+        transform.GetComponent<MeshFilter>().mesh.CombineMeshes(combine, true, true,true);
         gameObject.SetActive(true);
     }
 

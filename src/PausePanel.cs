@@ -67,12 +67,13 @@ public class PausePanel : MonoBehaviour
 
 
     /// <summary>
-    /// Subscribing only while enabled means a hidden pause panel misses changes until it is
-    /// re-enabled.
+    /// Listens for language changes while enabled and relabels on being re-enabled, so a change
+    /// made while the panel was hidden is not missed.
     /// </summary>
     private void OnEnable()
     {
         changeLanguage.OnClicked += setTranslate;
+        setTranslate();
     }
 
     private void OnDisable()

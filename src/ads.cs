@@ -10,7 +10,8 @@ public class ads : MonoBehaviour, IRewardedVideoAdListener {
 
     public static bool RewardedVideoFinished;
     /// <summary>
-    /// No interstitial is shown before this time; each ad pushes it adsInterval seconds on.
+    /// The interstitial after a completed level is not shown before this time; it and each rewarded
+    /// video push it adsInterval seconds on. The one after a death does not wait for it.
     /// </summary>
     public static float nextAdsshowingTime;
     public static float adsInterval = 60;

@@ -219,6 +219,7 @@ void setTryFreeButtonInteractible(bool result)
     void OnEnable()
     {
         changeLanguage.OnClicked += setTranslate;
+        setTranslate();
     }
     void OnDisable()
     {

@@ -227,7 +227,7 @@ public class player : MonoBehaviour
         {
             if (magnitude > 0.001 && magnitude < 0.4)
             {
-                SimpleJoystick.moveSpeedIndex = 0;
+                SimpleJoystick.moveSpeedIndex = 2;
             }
             else if (magnitude > 0.4)
             {

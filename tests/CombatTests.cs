@@ -49,15 +49,18 @@ public class CombatTests : GameTest
     // 12. Moving
 
     [Fact]
-    public void the_joystick_runs_the_player_speeding_up_and_the_camera_follows_with_a_lead()
+    public void a_half_push_walks_a_full_one_runs_speeding_up_and_the_camera_follows_with_a_lead()
     {
         Play();
         var fps = Make<Text>("fps", t => Add<fps>(t.gameObject));
         var animator = Player.GetComponent<Animator>();
         var camera = GameObject.Find("SceneCamera").transform;
+        Stick(0.5f);
+        Frame();
+        Equal(2.2f * 0.02f, Player.position.x, 4);
         Stick(1);
         Frame();
-        Equal(2.21f * 0.02f, Player.position.x, 4);
+        Equal((2.2f + 2.21f) * 0.02f, Player.position.x, 4);
         Run(1);
         float x = Player.position.x;
         Frame();

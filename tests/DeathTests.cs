@@ -370,7 +370,7 @@ public class PauseTests : DeathTest
     }
 
     [Fact]
-    public void Options_from_the_pause_or_death_panel_relabel_it_in_the_chosen_language()
+    public void Options_from_the_pause_or_death_panel_relabel_it_and_the_hidden_one_in_the_chosen_language()
     {
         Load("Level_1");
         UnityHost.Frame();
@@ -380,7 +380,7 @@ public class PauseTests : DeathTest
         Assert.Equal("Пауза", Caption("PausePanelText"));
         Assert.Equal("Вкл", Caption("lampButtonText"));
 
-        Tap("restartPausePanelButton");
+        Tap("resumePausePanelButton");
         Kill();
         UntilButtons();
         Assert.Equal("Вы погибли", Caption("diedPanelText"));

@@ -136,14 +136,15 @@ public class LevelPartsTests : GameTest
     }
 
     [Fact]
-    public void Walls_combine_into_one_mesh_and_the_pieces_hide()
+    public void Walls_combine_into_one_mesh_each_piece_at_its_place_and_the_pieces_hide()
     {
         var piece = new Mesh { vertices = new[] { Vector3.zero, Vector3.up, Vector3.right } };
         var walls = Make<CombineMesh>("walls");
-        var a = Make<MeshFilter>("wallA", f => f.sharedMesh = piece, walls.transform);
-        var b = Make<MeshFilter>("wallB", f => f.sharedMesh = piece, walls.transform);
+        var a = Make<MeshFilter>("wallA", f => { f.sharedMesh = piece; f.transform.position = new Vector3(70, 0, 2); }, walls.transform);
+        var b = Make<MeshFilter>("wallB", f => { f.sharedMesh = piece; f.transform.position = new Vector3(74, 0, 2); }, walls.transform);
         UnityHost.Frame();
-        Assert.Equal(piece.vertices.Concat(piece.vertices), walls.GetComponent<MeshFilter>().mesh.vertices);
+        Assert.Equal(piece.vertices.Select(v => v + new Vector3(70, 0, 2)).Concat(piece.vertices.Select(v => v + new Vector3(74, 0, 2))),
+            walls.GetComponent<MeshFilter>().mesh.vertices);
         Assert.True(walls.gameObject.activeSelf && !a.gameObject.activeSelf && !b.gameObject.activeSelf);
     }
 
