@@ -6,8 +6,7 @@ using UnityEngine;
 public class HealfCollider : MonoBehaviour
 {
     /// <summary>
-    /// OnTriggerStay fires every physics step, so one shot can deal damage more than once while
-    /// shoting.shoot stays true.
+    /// OnTriggerStay fires every physics step, so a shot is taken back once it has dealt its damage.
     /// </summary>
     void OnTriggerStay(Collider collision)
     {
@@ -15,6 +14,7 @@ public class HealfCollider : MonoBehaviour
         {
             if (shoting.shoot)
             {
+                shoting.shoot = false;
                 transform.root.GetComponent<MobBehaviour>().wound(MyPlayerSettings.instance.currentGunDamage, false, bullet.PartileType);
                 print("gun collision!!!!!!");
             }

@@ -104,6 +104,7 @@ public class LevelCompletePanel : MonoBehaviour
         ads.nextAdsshowingTime = Time.time + ads.adsInterval;
         // The polling coroutine is started before the ad is shown so it is already waiting when
         // the flag is set.
+        StopCoroutine("RewardedVideoTryFreeResult");
         StartCoroutine("RewardedVideoTryFreeResult");
         Appodeal.show(Appodeal.REWARDED_VIDEO);
     }

@@ -957,7 +957,7 @@ public class MobBehaviour : MonoBehaviour
                     }
                     else
                     {
-                        ParticleSpawn(FireDeathParticles);
+                        ParticleSpawn(FireWoundParticles);
                     }
                     break;
                 }

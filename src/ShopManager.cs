@@ -714,6 +714,8 @@ public class ShopManager : MonoBehaviour
             // The flag must be reset before the coroutine starts. Otherwise a true value left over
             // from an earlier ad would grant the reward at once.
             ads.RewardedVideoFinished = false;
+            // A wait left by an ad closed early stops here, so the next ad rewards only once.
+            StopCoroutine("RewardedVideoTryFreeResult");
             StartCoroutine("RewardedVideoTryFreeResult");
             showRewardedVideo();
         }
@@ -920,6 +922,7 @@ public class ShopManager : MonoBehaviour
             TryFreeItemId = currentShowingItemId;
             TryFreeItemTab = currentShowingTab;
             ads.RewardedVideoFinished = false;
+            StopCoroutine("RewardedVideoTryFreeResult");
             StartCoroutine("RewardedVideoTryFreeResult");
             showRewardedVideo();
         }

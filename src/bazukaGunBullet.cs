@@ -63,8 +63,7 @@ public class bazukaGunBullet : MonoBehaviour {
         if (this.isBulletFly)
         {
             this.thisTransform.Translate(Vector3.forward * Time.deltaTime * MyPlayerSettings.instance.currentGunBulletSpeed);
-            // This raycast has no layer mask, so the "mask" field has no effect on rockets.
-            if (Physics.Raycast(this.previewBulletPosition, this.thisTransform.forward, out raycastHit, (this.thisTransform.position - this.previewBulletPosition).magnitude))
+            if (Physics.Raycast(this.previewBulletPosition, this.thisTransform.forward, out raycastHit, (this.thisTransform.position - this.previewBulletPosition).magnitude, this.mask.value))
             {
                 
                 if (this.raycastHit.collider.CompareTag("enemyHealth"))
@@ -94,6 +93,10 @@ public class bazukaGunBullet : MonoBehaviour {
                         SoundManager.instance.PlayOneShot(floorSound, 1f);
                     }
                     SimplePool.instance.Spawn(CeilingSpark, this.raycastHit.point, Quaternion.Euler(90f, 0f, 0f), null);
+                    this.hideBullet();
+                }
+                else
+                {
                     this.hideBullet();
                 }
             }

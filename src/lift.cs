@@ -36,8 +36,10 @@ public class lift : MonoBehaviour {
                     thisTransform.localPosition = liftPosition.position;
                     speed = liftPosition.Speed;
                     endPosition = liftPosition.EndPosition;
-                    // A restored lift starts moving again toward the saved end position.
-                    startLift(endPosition, speed);
+                    // A restored lift that was saved with a speed starts moving again toward the
+                    // saved end position; one saved before it ever started stays where it is.
+                    if (speed != 0)
+                        startLift(endPosition, speed);
                 }
             }
         }

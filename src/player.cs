@@ -309,7 +309,7 @@ public class player : MonoBehaviour
                 thisAnimator.SetFloat("runSpeed", runSpeed);
             }
             else
-                thisAnimator.SetFloat("runSpeed", 2);
+                thisAnimator.SetFloat("runSpeed", runSpeed);
         }
         else
         {

@@ -8,7 +8,7 @@ using UnityEngine;
 public class shoting : MonoBehaviour {
 
     /// <summary>
-    /// True while the player shoots; HealfCollider counts gun contacts only then.
+    /// Set by each shot while the player fires; HealfCollider counts a gun contact only then, once.
     /// </summary>
     public static bool shoot;
 
@@ -24,12 +24,15 @@ public class shoting : MonoBehaviour {
     void Update () {
         if (player.isAlive && CnControls.SimpleJoystick.Fire)
         {
-            shoot = true;
-            if (bullet != null && Time.time >= nextFire)
+            if (Time.time >= nextFire)
             {
+                shoot = true;
                 nextFire = Time.time + MyPlayerSettings.instance.FireRate;
-                SimplePool.instance.Spawn(bullet, transform.position, transform.rotation, null);
-                gunFire.Fire();
+                if (bullet != null)
+                {
+                    SimplePool.instance.Spawn(bullet, transform.position, transform.rotation, null);
+                    gunFire.Fire();
+                }
             }
         }
         else

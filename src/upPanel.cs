@@ -230,8 +230,7 @@ public class upPanel : MonoBehaviour, IPointerDownHandler
         }
         this.additionalArmor = Instantiate(this.additionalArmorPrefab) as GameObject;
         // Armour above the pip count is shown as a "+N" label, e.g. 7 armour on 5 pips shows "+2".
-        // The label is always instantiated but only parented when needed, and setArmor writes to
-        // it later either way.
+        // The label is always instantiated but only parented when needed, here or in setArmor.
         if (MyPlayerSettings.instance.playerArmor > MyPlayerSettings.instance.playerArmorPoints)
         {
             this.additionalArmorInt = MyPlayerSettings.instance.playerArmor - MyPlayerSettings.instance.playerArmorPoints;
@@ -292,6 +291,7 @@ public class upPanel : MonoBehaviour, IPointerDownHandler
         {
             this.additionalArmorInt = armor - MyPlayerSettings.instance.playerArmorPoints;
             this.additionalArmor.GetComponent<Text>().text = "+" + this.additionalArmorInt;
+            this.additionalArmor.transform.SetParent(this.ArmorLayout, false);
         }
         else
         {
@@ -320,6 +320,7 @@ public class upPanel : MonoBehaviour, IPointerDownHandler
         {
             this.additionalHealthInt = health - MyPlayerSettings.instance.playerHealthPoints;
             this.additionalHealth.GetComponent<Text>().text = "+" + this.additionalHealthInt;
+            this.additionalHealth.transform.SetParent(this.HealthLayout, false);
         }
         else
         {

@@ -231,7 +231,7 @@ public class CombatTests : GameTest
         var rocket = Prefab("rocket");
         Add<ParticleSystem>(rocket);
         Add<LensFlare>(rocket);
-        Add<bazukaGunBullet>(rocket, r => { r.thisRenderer = Add<MeshRenderer>(rocket); r.flurSpark = blast; });
+        Add<bazukaGunBullet>(rocket, r => { r.thisRenderer = Add<MeshRenderer>(rocket); r.flurSpark = blast; r.mask = -1; });
         NewGun(4, 4, rocket);
         Play();
         var target = Mob(monsterPrefab, 6);
@@ -257,6 +257,12 @@ public class CombatTests : GameTest
         late.transform.position = hit.transform.position;
         Run(0.2f);
         False(late.isDead || V(late) != Vector3.zero);
+
+        Make<BoxCollider>("wall", w => { w.size = new Vector3(0.2f, 4, 4); w.transform.position = new Vector3(25, 1, 0); });
+        var behind = Mob(monsterPrefab, 26);
+        SimplePool.instance.Spawn(rocket, new Vector3(23, 1.2f, 0), Quaternion.Euler(0, 90, 0), null);
+        Run(0.5f);
+        False(behind.isDead); // the wall stops the rocket
     }
 
     [Fact]
@@ -290,7 +296,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void a_monster_pressed_against_the_gun_is_hurt_only_while_the_player_fires()
+    public void a_monster_pressed_against_the_gun_is_hurt_once_a_shot_only_while_the_player_fires()
     {
         Add<shoting>(Settings.GunsList[0].GunPrefab);
         Play();
@@ -299,6 +305,8 @@ public class CombatTests : GameTest
         False(mob.isDead);
         Fire(true);
         Run(0.1f);
+        False(mob.isDead); // one shot, one wound, however many steps the gun stays inside
+        Run(0.2f);
         True(mob.isDead);
     }
 

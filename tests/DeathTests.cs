@@ -115,7 +115,11 @@ public class HurtTests : DeathTest
         ShopManager.TryFreeItemId = 2;
         MyPlayerSettings.instance.UnlockFreeItem();
         UnityHost.Frame();
-        Find<upPanel>("upPanel").selectThisGun(2);
+        var hud = Find<upPanel>("upPanel");
+        hud.selectThisGun(2);
+        hud.setArmor(3); // risen above the pips: the "+N" labels show
+        hud.setHealth(4);
+        Assert.Equal(("+1", "+1"), (Extra("ArmorPanel"), Extra("HealthPanel")));
 
         Hit(2);
         Assert.Equal(new[] { empty, empty }, Pips("ArmorPanel"));

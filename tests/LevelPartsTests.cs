@@ -322,7 +322,7 @@ public class LevelCompletePanelTests : GameTest
     [Fact]
     public void The_panel_shows_kills_and_coins_doubles_them_after_a_rewarded_video_and_continue_banks_them()
     {
-        Make<ads>("ads", a => a.appKey = "key");
+        var listener = Make<ads>("ads", a => a.appKey = "key");
         PlayerPrefs.SetInt("Coins", 100);
         Load("Level_1");
         UnityHost.Frame();
@@ -331,6 +331,11 @@ public class LevelCompletePanelTests : GameTest
         Assert.Equal(("Level completed", "1", "15<sprite=2>"), (Text("levelCompletedPanelText"), Text("killsCountInt"), Text("coinsCollectedCountInt")));
         Assert.True(Find<Button>("x2CoinsButton").interactable);
 
+        Appodeal.setRewardedVideoCallbacks(null); // a video closed early: no reward
+        Press("x2CoinsButton");
+        UnityHost.Run(0.2f);
+        Assert.Equal("15<sprite=2>", Text("coinsCollectedCountInt"));
+        Appodeal.setRewardedVideoCallbacks(listener);
         Press("x2CoinsButton");
         UnityHost.Run(0.2f);
         Assert.Equal("30<sprite=2>", Text("coinsCollectedCountInt"));
@@ -339,7 +344,7 @@ public class LevelCompletePanelTests : GameTest
         Assert.Equal(130, PlayerPrefs.GetInt("Coins"));
         Assert.False(GameObject.Find("levelCompletePanel"));
         Assert.True(Shop); // the rewarded video put off the next interstitial
-        Assert.Equal(new[] { Appodeal.REWARDED_VIDEO }, Appodeal.shownAds);
+        Assert.Equal(new[] { Appodeal.REWARDED_VIDEO, Appodeal.REWARDED_VIDEO }, Appodeal.shownAds);
     }
 
     [Fact]

@@ -227,7 +227,7 @@ public class ShopTests : GameTest
     [Fact]
     public void A_rewarded_video_unlocks_a_gun_for_the_level_and_another_pays_100_free_coins()
     {
-        Make<ads>("ads");
+        var listener = Make<ads>("ads");
         PlayerPrefs.SetInt("Coins", 50);
         var shop = Open();
         Press(shop.TryFreeButton);
@@ -242,6 +242,14 @@ public class ShopTests : GameTest
         UnityHost.Run(0.2f);
         Assert.Equal((150, "150"), (Coins, shop.playerCoins.text));
         Assert.Equal(new[] { Appodeal.REWARDED_VIDEO, Appodeal.REWARDED_VIDEO }, Appodeal.shownAds);
+
+        Appodeal.setRewardedVideoCallbacks(null); // the next video is closed early: no reward
+        Press(shop.WatchADSButton);
+        UnityHost.Run(0.2f);
+        Appodeal.setRewardedVideoCallbacks(listener);
+        Press(shop.WatchADSButton);
+        UnityHost.Run(0.2f);
+        Assert.Equal(250, Coins);
     }
 
     [Fact]
