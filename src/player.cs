@@ -306,10 +306,8 @@ public class player : MonoBehaviour
             if (runSpeed < 3)
             {
                 runSpeed = runSpeed + Time.deltaTime * 5;
-                thisAnimator.SetFloat("runSpeed", runSpeed);
             }
-            else
-                thisAnimator.SetFloat("runSpeed", runSpeed);
+            thisAnimator.SetFloat("runSpeed", runSpeed);
         }
         else
         {
