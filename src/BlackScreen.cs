@@ -22,7 +22,7 @@ public class BlackScreen : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // Replaces the prefab reference with the spawned copy, so that copy is the one destroyed.
-        BlackScreenCanvas=Instantiate(BlackScreenCanvas)as GameObject;
+        BlackScreenCanvas=Instantiate(BlackScreenCanvas);
         BlackImage = BlackScreenCanvas.GetComponentInChildren<Image>();
 
         StartCoroutine(OpenScreen());

@@ -401,7 +401,7 @@ public class ShopManager : MonoBehaviour
         }
         else
         {
-            GameObject messegeCanvas = Instantiate(MessageCanvas) as GameObject;
+            GameObject messegeCanvas = Instantiate(MessageCanvas);
             messegeCanvas.GetComponent<MessageCanvas>().MessageText.text = LocalizationManager.instance.noCoins;
         }
     }
@@ -738,7 +738,7 @@ public class ShopManager : MonoBehaviour
         {
             MyPlayerSettings.instance.UnlockFreeItem();
             MyPlayerSettings.instance.tryFreeItems.Add(TryFreeItemId);
-            GameObject messegeCanvas = Instantiate(MessageCanvas) as GameObject;
+            GameObject messegeCanvas = Instantiate(MessageCanvas);
             messegeCanvas.GetComponent<MessageCanvas>().MessageText.text = GetName(TryFreeItemId) + LocalizationManager.instance.TemporarilyUnlocked;
         }
         else if(TryFreeItemId == 21)

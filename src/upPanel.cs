@@ -204,7 +204,7 @@ public class upPanel : MonoBehaviour, IPointerDownHandler
                 }
             }
         }
-        this.WeaponsScrollContent.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(70.2f * (float)i, 48f);
+        this.WeaponsScrollContent.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(70.2f * i, 48f);
     }
 
     //Armor
@@ -215,7 +215,7 @@ public class upPanel : MonoBehaviour, IPointerDownHandler
         MyPlayerSettings.instance.playerArmor = PlayerPrefs.GetInt("12");
         for (int i = 0; i < MyPlayerSettings.instance.playerArmorPoints; i++)
         {
-            GameObject armorPoint = Instantiate(this.armorPointPrefab) as GameObject;
+            GameObject armorPoint = Instantiate(this.armorPointPrefab);
             Image armorPointImage = armorPoint.GetComponent<Image>();
             armorPoint.transform.SetParent(this.ArmorLayout, false);
             if (i < MyPlayerSettings.instance.playerArmor)
@@ -228,7 +228,7 @@ public class upPanel : MonoBehaviour, IPointerDownHandler
             }
             armorPointsList.Add(armorPointImage);
         }
-        this.additionalArmor = Instantiate(this.additionalArmorPrefab) as GameObject;
+        this.additionalArmor = Instantiate(this.additionalArmorPrefab);
         // Armour above the pip count is shown as a "+N" label, e.g. 7 armour on 5 pips shows "+2".
         // The label is always instantiated but only parented when needed, here or in setArmor.
         if (MyPlayerSettings.instance.playerArmor > MyPlayerSettings.instance.playerArmorPoints)
@@ -247,7 +247,7 @@ public class upPanel : MonoBehaviour, IPointerDownHandler
         // One pip per health point; the first playerHealth pips are full and the rest empty.
         for (int i = 0; i < MyPlayerSettings.instance.playerHealthPoints; i++)
         {
-            GameObject healthPoint = Instantiate(this.healthPointPrefab) as GameObject;
+            GameObject healthPoint = Instantiate(this.healthPointPrefab);
             Image healthPointImage = healthPoint.GetComponent<Image>();
             healthPoint.transform.SetParent(this.HealthLayout, false);
             if (i < MyPlayerSettings.instance.playerHealth)
@@ -260,7 +260,7 @@ public class upPanel : MonoBehaviour, IPointerDownHandler
             }
             helathPointsList.Add(healthPointImage);
         }
-        this.additionalHealth = Instantiate(this.additionalHealthPrefab) as GameObject;
+        this.additionalHealth = Instantiate(this.additionalHealthPrefab);
         // Health beyond the pip count shows as "+N", e.g. 8 on 6 pips shows "+2".
         if (MyPlayerSettings.instance.playerHealth > MyPlayerSettings.instance.playerHealthPoints)
         {
