@@ -89,10 +89,9 @@ public class LevelCompleted : MonoBehaviour
                     // Analytics are sent only outside the editor.
                     if (!Application.isEditor)
                     {
-                        var level_complete = "level_complete";
                         var parameters = new Dictionary<string, object>();
                         parameters.Add("level_index", MyPlayerSettings.instance.CurrentLevel);
-                        Analytics.CustomEvent(level_complete, parameters);
+                        Analytics.CustomEvent("level_complete", parameters);
                     }
                
                     // Clears the revive state and lift positions so the next level starts fresh.

@@ -1109,9 +1109,8 @@ public class MobBehaviour : MonoBehaviour
     {
         if (!Application.isEditor)
         {
-            string CustomEventName = "level_complete";
             Analytics.CustomEvent(
-            CustomEventName,
+            "level_complete",
             new Dictionary<string, object>
             {
             { "level_index", MyPlayerSettings.instance.CurrentLevel}

@@ -19,7 +19,7 @@ public class UIButtons : MonoBehaviour
 
     public void openShopPanel()
     {
-        GameObject shop = Instantiate(shopPanel);
+        Instantiate(shopPanel);
     }
 
     public GameObject levelCompletedPanel;
@@ -53,13 +53,13 @@ public class UIButtons : MonoBehaviour
     public void getFreeCoinsButton()
     {   
         ShopManager.defaultItem = 21;
-        GameObject shop = Instantiate(shopPanel);
+        Instantiate(shopPanel);
         
     }
 
     public void openAboutPanel()
     {
-        GameObject aboutP = Instantiate(aboutPanel);
+        Instantiate(aboutPanel);
         
 
     }
@@ -72,7 +72,7 @@ public class UIButtons : MonoBehaviour
 
     public void openSettingsPanel()
     {
-        GameObject shop = Instantiate(settingsPanel);
+        Instantiate(settingsPanel);
       
     }
 
@@ -93,23 +93,20 @@ public class UIButtons : MonoBehaviour
             DeadPanelCanvas = Instantiate(DeadPanelCanvas);
 
             //FIND BUTTON 
-            GameObject button=GameObject.Find("RestartLevelDeathPanelButton");
-            Button icub = button.GetComponent<Button>();
-            icub.onClick.AddListener(() =>
+            Button restartButton = GameObject.Find("RestartLevelDeathPanelButton").GetComponent<Button>();
+            restartButton.onClick.AddListener(() =>
             {
                 this.Restart();
             });
 
-            GameObject exit = GameObject.Find("ExitLevelDeathPanelButton");
-            Button iex= exit.GetComponent<Button>();
-            iex.onClick.AddListener(() =>
+            Button exitButton = GameObject.Find("ExitLevelDeathPanelButton").GetComponent<Button>();
+            exitButton.onClick.AddListener(() =>
             {
                 this.Exit();
             });
 
-            GameObject closePanelButton = GameObject.Find("closeDeathPanelButton");
-            Button icload = closePanelButton.GetComponent<Button>();
-            icload.onClick.AddListener(() =>
+            Button closeButton = GameObject.Find("closeDeathPanelButton").GetComponent<Button>();
+            closeButton.onClick.AddListener(() =>
             {
                 // Closing the death panel leaves the level the same way the exit button does.
                 this.Exit();
@@ -128,33 +125,27 @@ public class UIButtons : MonoBehaviour
             pausePanel = Instantiate(pausePanel);
             //FIND BUTTON 
 
-            GameObject closePausePanelButtonN = GameObject.Find("closePausePanelButton");
-            Button ic = closePausePanelButtonN.GetComponent<Button>();
-            ic.onClick.AddListener(() =>
+            Button closeButton = GameObject.Find("closePausePanelButton").GetComponent<Button>();
+            closeButton.onClick.AddListener(() =>
             {
                 this.Resume();
             });
 
 
-            GameObject resumeButton = GameObject.Find("resumePausePanelButton");
-
-            Button ir = resumeButton.GetComponent<Button>();
-            ir.onClick.AddListener(() =>
+            Button resumeButton = GameObject.Find("resumePausePanelButton").GetComponent<Button>();
+            resumeButton.onClick.AddListener(() =>
             {
                 this.Resume();
             });
 
-            GameObject restart = GameObject.Find("restartPausePanelButton");
-
-            Button iri = restart.GetComponent<Button>();
-            iri.onClick.AddListener(() =>
+            Button restartButton = GameObject.Find("restartPausePanelButton").GetComponent<Button>();
+            restartButton.onClick.AddListener(() =>
             {
                 this.Restart();
             });
 
-            GameObject exit = GameObject.Find("ExitPausePanelButton");
-            Button iex = exit.GetComponent<Button>();
-            iex.onClick.AddListener(() =>
+            Button exitButton = GameObject.Find("ExitPausePanelButton").GetComponent<Button>();
+            exitButton.onClick.AddListener(() =>
             {
                 this.Exit();
             });
@@ -247,7 +238,7 @@ public class UIButtons : MonoBehaviour
 
     public void openSelectLevelPanel()
     {
-        GameObject selectlevelP = Instantiate(levelPanel);
+        Instantiate(levelPanel);
     }
 
 
@@ -269,14 +260,14 @@ public class UIButtons : MonoBehaviour
             }
             else
             {
-                GameObject shop = Instantiate(shopPanel);
+                Instantiate(shopPanel);
                 
             }
         }
 
         else
         {
-            GameObject shop = Instantiate(shopPanel);
+            Instantiate(shopPanel);
             
         }
     }
@@ -287,7 +278,7 @@ public class UIButtons : MonoBehaviour
         // The next ad window is counted from when the shop opens, for example time 100 plus an
         // interval of 60 gives 160.
         ads.nextAdsshowingTime = Time.time + ads.adsInterval;
-       GameObject shop = Instantiate(shopPanel);
+       Instantiate(shopPanel);
        
     }
 }

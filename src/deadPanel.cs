@@ -174,7 +174,7 @@ void setTryFreeButtonInteractible(bool result)
 
     public void openSettingsPanel()
     {
-        GameObject shop = Instantiate(settingsPanel);
+        Instantiate(settingsPanel);
     }
 
     public void reviveFree()

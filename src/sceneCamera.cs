@@ -49,7 +49,6 @@ public class sceneCamera : MonoBehaviour
     {
         thisCamera = GetComponent<Camera>();
 
-        var aspect = (float)Math.Round(thisCamera.aspect, 2);
 
 
         // Fixes the horizontal view at 35 degrees whatever the aspect; at aspect 2.0 the vertical
