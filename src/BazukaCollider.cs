@@ -33,7 +33,7 @@ public class BazukaCollider : MonoBehaviour
     {
         if (target.CompareTag("enemy"))
         {
-            target.transform.gameObject.GetComponent<MobBehaviour>().wound(MyPlayerSettings.instance.currentGunDamage / 2, false, 1);
+            target.transform.gameObject.GetComponent<MobBehaviour>().wound(MyPlayerSettings.instance.currentGunDamage / 2, false, MobBehaviour.FIRE_PARTICLE);
         }
     }
 }

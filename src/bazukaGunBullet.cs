@@ -74,7 +74,7 @@ public class bazukaGunBullet : MonoBehaviour {
                     }
                     // Deals full damage with the explode flag set and particle type 4, which lies
                     // outside bullet's EnemyPartileType values.
-                    this.raycastHit.transform.gameObject.GetComponent<MobBehaviour>().wound(MyPlayerSettings.instance.currentGunDamage, true, 4);
+                    this.raycastHit.transform.gameObject.GetComponent<MobBehaviour>().wound(MyPlayerSettings.instance.currentGunDamage, true, MobBehaviour.BAZUKA_PARTICLE);
                     this.hideBullet();
                 }
                 else if (this.raycastHit.collider.CompareTag("flur"))

@@ -86,7 +86,7 @@ public class flameThrower : MonoBehaviour {
             // Other hits leave the collision module in its last state.
             if (Physics.Raycast(this.thisTransform.position, this.thisTransform.forward, out this.raycastHit, 30f, this.mask.value))
             {
-                if (this.raycastHit.collider.CompareTag("flur") || this.raycastHit.collider.CompareTag("ceiling") || this.raycastHit.collider.CompareTag("stairs"))
+                if (this.raycastHit.collider.CompareTag(flurTag) || this.raycastHit.collider.CompareTag("ceiling") || this.raycastHit.collider.CompareTag("stairs"))
                 {
 
                     this.fireCollision();

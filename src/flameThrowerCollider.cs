@@ -62,7 +62,7 @@ public class flameThrowerCollider : MonoBehaviour {
     {
         if (other.gameObject.tag.Equals("enemyHealth"))
         {
-            other.gameObject.GetComponentInParent<MobBehaviour>().wound(MyPlayerSettings.instance.currentGunDamage, false, 1);
+            other.gameObject.GetComponentInParent<MobBehaviour>().wound(MyPlayerSettings.instance.currentGunDamage, false, MobBehaviour.FIRE_PARTICLE);
         }
     }
 
