@@ -43,15 +43,15 @@ public class LiftRevives : MonoBehaviour {
 
             print("вошел в тригер лифта PlayerSettings.instance.liftsPositions.Count=" + MyPlayerSettings.instance.liftsPositions.Count);
             // Only lifts already in liftsPositions are updated; an unmatched liftID adds nothing.
-            foreach (var i in MyPlayerSettings.instance.liftsPositions)
+            foreach (var liftPosition in MyPlayerSettings.instance.liftsPositions)
             {
-                if (i.id == liftID)
+                if (liftPosition.id == liftID)
                 {
-                    i.id = liftID;
-                    i.position = LiftTransform.localPosition;
-                    i.Speed = LiftSpeed;
-                    i.EndPosition = LiftEndPosition;
-                    print("i.id=" + i.id);
+                    liftPosition.id = liftID;
+                    liftPosition.position = LiftTransform.localPosition;
+                    liftPosition.Speed = LiftSpeed;
+                    liftPosition.EndPosition = LiftEndPosition;
+                    print("liftPosition.id=" + liftPosition.id);
                 }
             }
 

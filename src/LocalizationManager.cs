@@ -103,7 +103,7 @@ public class LocalizationManager : MonoBehaviour {
     public string SfxText;
 
     public TextAsset dictionary;
-    Dictionary <string, string> obj;
+    Dictionary <string, string> translation;
 
     private void Awake()
     {
@@ -253,15 +253,15 @@ public class LocalizationManager : MonoBehaviour {
 
 
 
-        foreach (XmlNode items in nodelist)
+        foreach (XmlNode languageNode in nodelist)
         {
 
            
 
             // Every child node is added, including comments or whitespace nodes if any are
             // present, each under its node name.
-            XmlNodeList details = items.ChildNodes;
-            obj = new Dictionary<string, string>();
+            XmlNodeList details = languageNode.ChildNodes;
+            translation = new Dictionary<string, string>();
         
 
 
@@ -270,12 +270,12 @@ public class LocalizationManager : MonoBehaviour {
 
                 // Add throws on a duplicate element name within one language, so each key may
                 // appear only once per <language>.
-                obj.Add(childitem.Name, childitem.InnerText);
+                translation.Add(childitem.Name, childitem.InnerText);
 
                
             }
 
-             language.Add(obj);
+             language.Add(translation);
 
 
 

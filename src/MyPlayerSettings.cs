@@ -144,9 +144,9 @@ public class MyPlayerSettings : MonoBehaviour
     /// <summary>
     /// Helpers for storing bools as PlayerPrefs ints: any nonzero value reads as true.
     /// </summary>
-    public int BoolToInt(bool booling)
+    public int BoolToInt(bool value)
     {
-        return booling ? 1 : 0;
+        return value ? 1 : 0;
     }
 
     public bool IntToBool(int value)

@@ -425,30 +425,30 @@ public class ShopManager : MonoBehaviour
             case 11:
                 // Health and armor are capped at 6. A purchase at the cap still charges coins and
                 // still increments the owned count.
-                int playerHealth = PlayerPrefs.GetInt("playerHealfPoints");
-                if (playerHealth < 6)
+                int points = PlayerPrefs.GetInt("playerHealfPoints");
+                if (points < 6)
                 {
-                    playerHealth++;
-                    PlayerPrefs.SetInt("playerHealfPoints", playerHealth);
+                    points++;
+                    PlayerPrefs.SetInt("playerHealfPoints", points);
                 }
                 break;
             //armor
             case 12:
-                playerHealth = PlayerPrefs.GetInt("playerArmorPoints");
+                points = PlayerPrefs.GetInt("playerArmorPoints");
                 if (PlayerPrefs.GetInt("playerArmorPoints") < 6)
                 {
-                    playerHealth++;
-                    PlayerPrefs.SetInt("playerArmorPoints", playerHealth);
+                    points++;
+                    PlayerPrefs.SetInt("playerArmorPoints", points);
                 }
                 break;            
         }
     }
 
-    void setDefoultSelectedTabAndItem(int num)
+    void setDefoultSelectedTabAndItem(int itemId)
     {
         foreach (ItemButton selectItem in itemButton)
         {
-            if (selectItem.id == num)
+            if (selectItem.id == itemId)
             {
                 setItemsList(selectItem.tabButton);
                 setItem(selectItem.id, selectItem.tabButton, selectItem.itemButtonText, selectItem.itemCost, selectItem.Sprite, selectItem.itemNameText, selectItem.itemAditionalText, selectItem.isConsumable, selectItem.itemValue,
@@ -478,8 +478,8 @@ public class ShopManager : MonoBehaviour
             SpriteState st = new SpriteState();
             st.pressedSprite = tabButtonDown;
             newTabGameObject.GetComponent<Button>().spriteState = st;
-            TextMeshProUGUI Text = newTabGameObject.GetComponentInChildren<TextMeshProUGUI>();
-            Text.text = tab;
+            TextMeshProUGUI tabText = newTabGameObject.GetComponentInChildren<TextMeshProUGUI>();
+            tabText.text = tab;
 
             // The tab index is looked up from the captured string at click time. This relies on
             // the tab names being distinct.

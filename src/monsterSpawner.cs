@@ -21,17 +21,17 @@ private float distance;
             // Both bounds are exclusive; the check runs every frame until it passes once.
             if (distance < 15 && distance > 5)
             {
-                float vector;
+                float angle;
                 if (player.transform.position.x < transform.position.x)
                 {
                     // Rotating the Y axis by -90 or 90 turns the monster toward the side the
                     // player is on.
-                    vector = -90;
+                    angle = -90;
                 }
                 else {
-                    vector = 90;
+                    angle = 90;
                 }
-                SimplePool.instance.Spawn(monster, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.Euler(0, vector, 0), null);
+                SimplePool.instance.Spawn(monster, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.Euler(0, angle, 0), null);
                 // Set after the spawn so this spawner never spawns a second monster.
                 monsterIsSpawned = true;
             }

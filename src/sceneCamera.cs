@@ -80,12 +80,12 @@ public class sceneCamera : MonoBehaviour
     }
     void GetCameraObstacles(GameObject[] obstacles)
     {
-        foreach (var gameObject in obstacles)
+        foreach (var obstacle in obstacles)
         {
             // Every object tagged CameraObstacles must carry a door component, or this throws.
-            if (gameObject.GetComponent<door>().closed)
+            if (obstacle.GetComponent<door>().closed)
             {
-                sceneObstacles.Add(new SceneObstacles(gameObject.GetComponent<Transform>(), gameObject.GetComponent<Renderer>(), gameObject.GetComponent<door>().freezY));
+                sceneObstacles.Add(new SceneObstacles(obstacle.GetComponent<Transform>(), obstacle.GetComponent<Renderer>(), obstacle.GetComponent<door>().freezY));
             }
         }
     }

@@ -18,17 +18,17 @@ public class spawner : MonoBehaviour {
         if (!monsterIsSpawned) {
             if (other.tag.Equals("Player"))
             {
-                float vector;
+                float angle;
                 if (other.transform.position.x < transform.position.x)
                 {
-                    vector = -90;
+                    angle = -90;
                 }
                 else {
-                    vector = 90;
+                    angle = 90;
                 }
                 // Z is forced to 0 so the monster stands on the play plane whatever the spawner's
                 // depth.
-                SimplePool.instance.Spawn(monster, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.Euler(0, vector, 0), null);
+                SimplePool.instance.Spawn(monster, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.Euler(0, angle, 0), null);
                 monsterIsSpawned = true;
             }
         }

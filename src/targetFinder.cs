@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class targetFinder : MonoBehaviour {
 
-    float smallestDistance = 10;
+    float lowestY = 10;
 
     /// <summary>
     /// Keeps the lowest y seen, starting at 10; higher objects are ignored.
@@ -10,9 +10,9 @@ public class targetFinder : MonoBehaviour {
     void OnTriggerEnter(Collider other)
     {
 
-        if(other.transform.position.y<smallestDistance)
+        if(other.transform.position.y<lowestY)
         {
-            smallestDistance = other.transform.position.y;
+            lowestY = other.transform.position.y;
         }
        
 

@@ -375,11 +375,11 @@ public class upPanel : MonoBehaviour, IPointerDownHandler
     }
 
     //Setting gun button
-    private void getWeaponFromList(int num)
+    private void getWeaponFromList(int gunID)
     {
         foreach (WeaponImages weapon in this.weaponImages)
         {
-            if (weapon.GunID == num)
+            if (weapon.GunID == gunID)
             {
                 this.WeaponButtonText.text = weapon.GunID.ToString();
                 this.WeaponButtonImage.sprite = weapon.Image;
