@@ -397,7 +397,6 @@ public class MobBehaviour : MonoBehaviour
         }
     }
 
-    #region 
     void GetHipTransform()
     {
         foreach (Transform child in transform)
@@ -413,7 +412,6 @@ public class MobBehaviour : MonoBehaviour
         }
 
     }
-    #endregion
 
 
     /// <summary>

@@ -1,13 +1,9 @@
-#region
-
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using CnControls;
-
-#endregion
 
 /// <summary>
 /// Persistent player state singleton; survives scene loads and mirrors health, armor, revives and
